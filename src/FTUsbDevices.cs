@@ -43,17 +43,19 @@ namespace FTUSB.Driver
                         FTDevice daq = GetFTDevice(dev);
                         if (daq != null)
                         {
-                            // Dictionary.Add throws on a duplicate ID, for example two units with
-                            // the same serial; the catch below then aborts the rest of the scan.
-                            FTDeviceDict.Add(daq.ID, daq);
+                            // A duplicate ID, for example two units with the same serial, keeps
+                            // the first unit, as AddDAQDevice does.
+                            lock (_lock)
+                            {
+                                FTDeviceDict.TryAdd(daq.ID, daq);
+                            }
                         }
                     }
                 }
 
 
                 // Handlers are subscribed after the first scan, so a unit attached during the scan
-                // raises no event. Calling this twice subscribes twice and repeats the scan, and
-                // the repeated Add throws.
+                // raises no event. Calling this twice subscribes twice and repeats the scan.
                 Devices.DeviceAttached += new EventHandler(usbDevices_DeviceAttached);
                 Devices.DeviceRemoved += new EventHandler(usbDevices_DeviceRemoved);
 
@@ -115,10 +117,11 @@ namespace FTUSB.Driver
         /// </summary>
         private static USBDeviceList Devices = new USBDeviceList(CyConst.DEVICES_CYUSB);//获取USB设备列表
         /// <summary>
-        /// Not synchronized; attach and remove events may change it while the getters below read
-        /// it.
+        /// Read and written only under _lock, as attach and remove events may change it while the
+        /// getters below read it.
         /// </summary>
         private static Dictionary<string, FTDevice> FTDeviceDict = new Dictionary<string, FTDevice>();
+        private static readonly object _lock = new object();
         /// <summary>
         /// USB设备添加
         /// </summary>
@@ -195,17 +198,26 @@ namespace FTUSB.Driver
         private static void AddDAQDevice(USBDevice dev)
         {
             string id = GetDeviceId(dev);
+            FTDevice daq = null;
             // Ignores a re-attach with an ID already in the list, so no duplicate attach event is
             // raised.
-            if (!FTDeviceDict.ContainsKey(id))
+            lock (_lock)
             {
-                FTDevice daq = GetFTDevice(dev);
-                if (daq != null)
+                if (!FTDeviceDict.ContainsKey(id))
                 {
-                    // The key is daq.ID, built by the same GetDeviceId(USBDevice) as id above.
-                    FTDeviceDict.Add(daq.ID, daq);
-                    UpdateUsbDevice(daq, true);
+                    daq = GetFTDevice(dev);
+                    if (daq != null)
+                    {
+                        // The key is daq.ID, built by the same GetDeviceId(USBDevice) as id above.
+                        FTDeviceDict.Add(daq.ID, daq);
+                    }
                 }
+            }
+            // Raised outside the lock, so a handler that waits on another thread's look-up does
+            // not hang.
+            if (daq != null)
+            {
+                UpdateUsbDevice(daq, true);
             }
 
         }
@@ -215,12 +227,19 @@ namespace FTUSB.Driver
         /// <param name="id"></param>
         private static void RemoveDAQDevice(string id)
         {
-            if (FTDeviceDict.ContainsKey(id))
+            FTDevice daq = null;
+            lock (_lock)
             {
-                FTDevice daq = FTDeviceDict[id];
+                if (FTDeviceDict.ContainsKey(id))
+                {
+                    daq = FTDeviceDict[id];
 
-                // Removed before notifying, so handlers no longer see the unit in the list.
-                FTDeviceDict.Remove(id);
+                    // Removed before notifying, so handlers no longer see the unit in the list.
+                    FTDeviceDict.Remove(id);
+                }
+            }
+            if (daq != null)
+            {
                 UpdateUsbDevice(daq, false);
             }
         }
@@ -270,7 +289,10 @@ namespace FTUSB.Driver
             if (FTDeviceDict != null)
             {
                 // Returns a copy, so callers may keep it while the list changes.
-                ids.AddRange(FTDeviceDict.Keys);
+                lock (_lock)
+                {
+                    ids.AddRange(FTDeviceDict.Keys);
+                }
 
             }
             return ids;
@@ -285,7 +307,10 @@ namespace FTUSB.Driver
             List<FTDevice> ds = new List<FTDevice>();
             if (FTDeviceDict != null)
             {
-                ds.AddRange(FTDeviceDict.Values);
+                lock (_lock)
+                {
+                    ds.AddRange(FTDeviceDict.Values);
+                }
             }
             return ds;
         }
@@ -300,10 +325,13 @@ namespace FTUSB.Driver
             FTDevice d = null;
             if (FTDeviceDict != null)
             {
-                if (FTDeviceDict.ContainsKey(id))
+                lock (_lock)
                 {
-                    d = FTDeviceDict[id];
+                    if (FTDeviceDict.ContainsKey(id))
+                    {
+                        d = FTDeviceDict[id];
 
+                    }
                 }
             }
             return d;

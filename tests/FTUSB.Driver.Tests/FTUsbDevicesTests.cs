@@ -2,6 +2,7 @@ using CyUSB;
 using FTUSB.Driver;
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace FTUSB.Driver.Tests
@@ -12,7 +13,7 @@ namespace FTUSB.Driver.Tests
     public class FTUsbDevicesTests
     {
         [Fact]
-        public void ListFollowsScanAttachAndRemove()
+        public async Task ListFollowsScanAttachAndRemove()
         {
             USBDeviceList.Attach(new CyUSBDevice(1, 2, "A", "Brilano", "FT8205"));
             USBDeviceList.Attach(new CyUSBDevice(1, 3, "B", "Brilano", "FT7001"));
@@ -22,6 +23,22 @@ namespace FTUSB.Driver.Tests
             FTUsbDevices.InitUsbDevices();
             Assert.Equal(new[] { "1-2-A", "1-3-B" }, FTUsbDevices.GetFTUsbDevIds());
             Assert.Equal(new[] { FTModel.DAQ, FTModel.FTDIO }, FTUsbDevices.GetFTUsbDevs().ConvertAll(d => d.Model));
+
+            // Look-ups on this thread while a unit comes and goes on the USB event thread.
+            Task churn = Task.Run(() =>
+            {
+                for (int i = 0; i < 100000; i++)
+                {
+                    USBDeviceList.Attach(new CyUSBDevice(1, 5, "F", "Brilano", "FT8205"));
+                    USBDeviceList.Remove(1, 5, "F");
+                }
+            });
+            while (!churn.IsCompleted)
+            {
+                FTUsbDevices.GetFTUsbDev("1-5-F");
+                FTUsbDevices.GetFTUsbDevs();
+            }
+            await churn;
 
             List<FTDevice> attached = new List<FTDevice>();
             List<FTDevice> removed = new List<FTDevice>();
@@ -43,9 +60,18 @@ namespace FTUSB.Driver.Tests
             USBDeviceList.Remove(1, 2, "C");
             Assert.Single(removed);
 
+            // A maker-matched unit that is not a CyUSB unit fails the attach and the scan.
+            Assert.Throws<Exception>(() => USBDeviceList.Attach(new OtherUnit()));
             Exception ex = Assert.Throws<Exception>(() => FTUsbDevices.InitUsbDevices());
             Assert.Equal("Initialize USB Device Error", ex.Message);
-            Assert.IsType<ArgumentException>(ex.InnerException);
+            Assert.IsType<InvalidCastException>(ex.InnerException);
+        }
+
+        private class OtherUnit : USBDevice
+        {
+            public OtherUnit() : base(1, 6, "G", "Brilano", "FT8205")
+            {
+            }
         }
     }
 }
