@@ -62,10 +62,9 @@ namespace FTUSB.Driver
         /// </summary>
         public static FTModel GetModel(string modelStr)
         {
-            FTModel model = FTModel.Unknown;
             if(string.IsNullOrEmpty(modelStr))
             {
-                return model;
+                return FTModel.Unknown;
             }
             if (modelStr.StartsWith("FT8202"))
             {
@@ -95,7 +94,7 @@ namespace FTUSB.Driver
             {
                 return FTModel.FTDIO;
             }
-            return model;
+            return FTModel.Unknown;
         }
 
         /// <summary>
