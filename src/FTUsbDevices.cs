@@ -167,7 +167,7 @@ namespace FTUSB.Driver
                 {
                     // The ID must be formatted exactly like GetDeviceId(USBDevice) so the key
                     // matches; a null cast yields "" and nothing is removed.
-                    RemoveDAQDevice(GetDeviceId((e as USBEventArgs)));
+                    RemoveDAQDevice(GetDeviceId(e as USBEventArgs));
                 }
 
                
@@ -183,13 +183,13 @@ namespace FTUSB.Driver
         /// Removal builds the key from event args because the removed unit's object is no longer
         /// available.
         /// </summary>
-        private static string GetDeviceId(USBEventArgs dev)
+        private static string GetDeviceId(USBEventArgs e)
         {
-            if (dev == null)
+            if (e == null)
             {
                 return "";
             }
-            return string.Format("{0}-{1}-{2}", dev.VendorID, dev.ProductID, dev.SerialNum);
+            return string.Format("{0}-{1}-{2}", e.VendorID, e.ProductID, e.SerialNum);
         }
         /// <summary>
         /// 添加USB设备
